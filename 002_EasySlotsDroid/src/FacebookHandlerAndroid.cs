@@ -18,6 +18,7 @@ using Xamarin.Facebook.Share.Widget;
 using System.Linq;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EasySlots.Droid.FacebookHandlerAndroid))]
 namespace EasySlots.Droid
 {
     /// <summary>
@@ -119,52 +120,52 @@ namespace EasySlots.Droid
             {
                 switch (pair.Value.type)
                 {
-                    case BundleType.BYTE:
+                    case BundleType.Byte:
                         parameters.PutByte(pair.Key, (sbyte)pair.Value);
                         break;
-                    case BundleType.BYTEARRAY:
+                    case BundleType.ByteArray:
                         parameters.PutByteArray(pair.Key,(byte[])pair.Value);
                         break;
-                    case BundleType.CHAR:
+                    case BundleType.Char:
                         parameters.PutChar(pair.Key, (char)pair.Value);
                         break;
-                    case BundleType.CHARARRAY:
+                    case BundleType.CharArray:
                         parameters.PutCharArray(pair.Key, (char[])pair.Value);
                         break;
-                    case BundleType.DOUBLE:
+                    case BundleType.Double:
                         parameters.PutDouble(pair.Key, (double)pair.Value);
                         break;
-                    case BundleType.DOUBLEARRAY:
+                    case BundleType.DoubleArray:
                         parameters.PutDoubleArray(pair.Key, (double[])pair.Value);
                         break;
-                    case BundleType.FLOAT:
+                    case BundleType.Float:
                         parameters.PutFloat(pair.Key, (float)pair.Value);
                         break;
-                    case BundleType.FLOATARRAY:
+                    case BundleType.FloatArray:
                         parameters.PutFloatArray(pair.Key, (float[])pair.Value);
                         break;
-                    case BundleType.INT:
+                    case BundleType.Int:
                         parameters.PutInt(pair.Key, (int)pair.Value);
                         break;
-                    case BundleType.INTARRAY:
+                    case BundleType.IntArray:
                         parameters.PutIntArray(pair.Key, (int[])pair.Value);
                         break;
-                    case BundleType.LONG:
+                    case BundleType.Long:
                         parameters.PutLong(pair.Key, (long)pair.Value);
                         break;
-                    case BundleType.LONGARRAY:
+                    case BundleType.LongArray:
                         parameters.PutLongArray(pair.Key, (long[])pair.Value);
                         break;
-                    case BundleType.SHORT:
+                    case BundleType.Short:
                         parameters.PutShort(pair.Key, (short)pair.Value);
                         break;
-                    case BundleType.SHORTARRAY:
+                    case BundleType.ShortArray:
                         parameters.PutShortArray(pair.Key, (short[])pair.Value);
                         break;
-                    case BundleType.STRING:
+                    case BundleType.String:
                         parameters.PutString(pair.Key, (string)pair.Value);
                         break;
-                    case BundleType.STRINGARRAY:
+                    case BundleType.StringArray:
                         parameters.PutStringArray(pair.Key, (string[])pair.Value);
                         break;
                 }

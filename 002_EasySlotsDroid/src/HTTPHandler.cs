@@ -8,6 +8,7 @@ using Android.App;
 using Android.OS;
 using Android.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EasySlots.Droid.HTTPHandler))]
 namespace EasySlots.Droid
 {
 	class HTTPHandler : IHttp

@@ -1,5 +1,6 @@
 using Android.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EasySlots.Droid.Logger_Android))]
 namespace EasySlots.Droid
 {
     /// <summary>

@@ -103,28 +103,33 @@ namespace EasySlots.Droid
             this.Intent = intent;
         }
 
-        // A campaign is recorded only when none is stored yet, so the first referring link wins.
-        // Each launch that carries tourl overwrites the stored deep link URL.
         void CheckIntent()
         {
-			if (this.Intent.Data != null)
+            RecordLink(this.Intent.Data);
+        }
+
+        // A campaign is recorded only when none is stored yet, so the first referring link wins.
+        // Each link that carries tourl overwrites the stored deep link URL.
+        internal static void RecordLink(Android.Net.Uri link)
+        {
+			if (link != null)
 			{
-                if(this.Intent.Data.QueryParameterNames.Contains("ref"))
+                if(link.QueryParameterNames.Contains("ref"))
                 {
                     CampaignStats campaign = Helpers.Settings.Campaign;
                     if(string.IsNullOrWhiteSpace(campaign.Campaign))
                     {
                         campaign.Source = "Facebook";
                         campaign.Medium = "Deep Link";
-                        campaign.Campaign = this.Intent.Data.GetQueryParameter("ref");
+                        campaign.Campaign = link.GetQueryParameter("ref");
                         Helpers.Settings.Campaign = campaign;
                     }
 
                 }
 
-				if (this.Intent.Data.QueryParameterNames.Contains("tourl"))
+				if (link.QueryParameterNames.Contains("tourl"))
 				{
-                    Helpers.Settings.DeepLinkUrl = this.Intent.Data.GetQueryParameter("tourl");
+                    Helpers.Settings.DeepLinkUrl = link.GetQueryParameter("tourl");
                     Android.Util.Log.Debug("EasySlots", string.Format("Deep Link Detected: Url => {0}", Helpers.Settings.DeepLinkUrl));
 				}
 			}

@@ -1,5 +1,6 @@
 using Firebase.Analytics;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EasySlots.Droid.OneSignalHandler))]
 namespace EasySlots.Droid
 {
     class OneSignalHandler : IOneSignalHandler

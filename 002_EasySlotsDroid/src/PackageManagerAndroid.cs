@@ -5,6 +5,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Provider;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EasySlots.Droid.PackageManagerAndroid))]
 namespace EasySlots.Droid
 {
     class PackageManagerAndroid : IPackageManager

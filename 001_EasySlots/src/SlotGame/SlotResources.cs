@@ -4,7 +4,6 @@ using System.Linq;
 using CocosSharp;
 
 using Xamarin.Forms;
-using EasySlots.Extensions;
 using EasySlots.Helpers;
 
 namespace EasySlots.SlotGame
