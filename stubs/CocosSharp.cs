@@ -83,7 +83,6 @@ namespace CocosSharp
         internal readonly List<Action<float>> scheduled = new List<Action<float>>();
 
         public CCNode Parent { get; private set; }
-        public IReadOnlyList<CCNode> Children => children;
         public CCPoint Position { get; set; }
         public float PositionX { get => Position.X; set => Position = new CCPoint(value, Position.Y); }
         public float PositionY { get => Position.Y; set => Position = new CCPoint(Position.X, value); }
@@ -138,8 +137,7 @@ namespace CocosSharp
 
     public class CCScene : CCNode
     {
-        public CCGameView GameView { get; }
-        public CCScene(CCGameView gameView) { GameView = gameView; }
+        public CCScene(CCGameView gameView) { }
         public override CCAffineTransform AffineLocalTransform => CCAffineTransform.Identity;
     }
 
