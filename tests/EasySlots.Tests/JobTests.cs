@@ -42,7 +42,7 @@ namespace EasySlots.Tests
         [Fact]
         public void Job02_ChooseTheme()
         {
-            var game = OpenGame();
+            OpenGame();
             Assert.Same(SlotTheme.Images[Themes.Candy], SlotTheme.CurrentTheme);
             Assert.Contains("WIN", Phone.Screen());
         }
