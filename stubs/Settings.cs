@@ -34,10 +34,22 @@ namespace Plugin.Settings
         static string FilePath => Path.Combine(Environment.GetEnvironmentVariable("EASYSLOTS_SETTINGS_DIR")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "EasySlots"), "settings.json");
 
-        // Read on every call, so a test that points the folder elsewhere sees its own values.
-        static Dictionary<string, string> Load() => File.Exists(FilePath)
-            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
-            : new Dictionary<string, string>();
+        static string loadedPath;
+        static Dictionary<string, string> loaded;
+
+        // Read again only when the folder changes, so a test that points it elsewhere sees its own
+        // values, and a value read every frame costs no file I/O.
+        static Dictionary<string, string> Load()
+        {
+            if (loadedPath != FilePath)
+            {
+                loadedPath = FilePath;
+                loaded = File.Exists(loadedPath)
+                    ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(loadedPath))
+                    : new Dictionary<string, string>();
+            }
+            return loaded;
+        }
 
         static string Get(string key) => Load().TryGetValue(key, out var value) ? value : null;
 
