@@ -68,7 +68,9 @@ namespace Android
         public static void ActivityResult(int requestCode, Result result, Intent data) => Activity.OnActivityResult(requestCode, result, data);
         public static void Tap(float x, float y) => CCGameView.Current?.Touch(x, y);
         public static void Wait(double seconds) => CCGameView.Current?.Run(seconds);
-        public static string Screen() => CCGameView.Current?.ScreenText();
+        /// <summary>The scene's labels, then the dialog on screen, if any: its title and its buttons on one line.</summary>
+        public static string Screen() => string.Join("\n", new[] { CCGameView.Current?.ScreenText(), Dialog == null ? null : $"{Dialog.Title}: {string.Join(" | ", Dialog.Buttons.Keys)}" }
+            .Where(part => !string.IsNullOrEmpty(part)));
         public static void PressDialog(string button) { var d = Dialog; Dialog = null; d.Buttons[button](d, new DialogClickEventArgs()); }
         public static void Share(string postId)
         {

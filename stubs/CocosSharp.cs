@@ -250,8 +250,14 @@ namespace CocosSharp
             }
         }
 
-        /// <summary>The running scene's labels, a line each, in drawing order.</summary>
-        public string ScreenText() => string.Join("\n", RunningScene?.Tree().OfType<CCLabel>().Select(l => l.Text) ?? new string[0]);
+        /// <summary>
+        /// The running scene's labels whose world position lies on the screen, a line each, in
+        /// drawing order. The world is landscape: x runs over the screen's height, y over its width.
+        /// </summary>
+        public string ScreenText() => string.Join("\n", RunningScene?.Tree().OfType<CCLabel>().Where(l => OnScreen(l.Parent.AffineWorldTransform.Transform(l.Position)))
+            .Select(l => l.Text) ?? new string[0]);
+
+        static bool OnScreen(CCPoint p) => p.X >= 0 && p.X <= Android.Phone.HeightPixels && p.Y >= 0 && p.Y <= Android.Phone.WidthPixels;
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ namespace EasySlots.Tests
             TapAt(42.5f, 4);
             Phone.Wait(0.1);
             var screen = Phone.Screen().Split('\n');
-            Assert.Equal(new[] { "21", "24" }, screen.Take(2));
+            Assert.Equal(new[] { "21", "24", "BET", "504" }, screen.Take(4));
         }
 
         [Fact]
@@ -112,7 +112,7 @@ namespace EasySlots.Tests
             Phone.Back();
             Assert.IsType<MenuScene>(Scene);
             Phone.Back();
-            Assert.Equal("Quit EasySlots", Phone.Dialog.Title);
+            Assert.Contains("Quit EasySlots: Quit | Cancel", Phone.Screen().Split('\n'));
             Phone.PressDialog("Cancel");
             Assert.False(Phone.Finished);
             Phone.Back();
@@ -125,8 +125,10 @@ namespace EasySlots.Tests
         {
             OpenGame();
             GameSettings.Cash = 10;
+            Assert.DoesNotContain("out of coins", Phone.Screen());
             TapAt(90, 8);
             Phone.Wait(4);
+            Assert.Contains("out of coins", Phone.Screen());
             TapAt(50, 30);
             Assert.Contains("Come play on EasySlots and Win Big", log.ToString());
             Phone.Share(null);

@@ -366,14 +366,15 @@ namespace EasySlots.SlotGame
 		}
 
 		/// <summary>
-		/// Tick advances the machine and then copies its Bet, Lines and the stored Cash into the
-		/// labels. The labels therefore show state from this frame and never keep their own copy.
+		/// Tick advances the machine and then copies its Bet, Lines, total bet and the stored Cash
+		/// into the labels. The labels therefore show state from this frame and never keep their own copy.
 		/// </summary>
 		public void Tick(double ElapsedTime) {
 			if (slotMachine != null) {
                 slotMachine.Tick (ElapsedTime);
                 if(Bet != null) Bet.Text = slotMachine.Bet.ToString();
                 if(Line != null) Line.Text = slotMachine.Lines.ToString();
+                if(TotalBet != null) TotalBet.Text = slotMachine.TotalBet.ToString();
             }
             if(CoinBox != null) CoinBox.Text = Settings.Cash.ToString();
             PayTable?.Tick(ElapsedTime);
