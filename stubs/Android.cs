@@ -22,7 +22,13 @@ using Click = System.EventHandler<Android.Content.DialogClickEventArgs>;
 
 namespace Java.Lang
 {
-    public class Object : IJavaObject { }
+    public class Object : IJavaObject { internal object Value; }
+    // The boxes a Java value comes back in, such as from org.json's Get.
+    public class Boolean : Object { public Boolean(bool v) => Value = v; }
+    public class Integer : Object { public Integer(int v) => Value = v; }
+    public class Long : Object { public Long(long v) => Value = v; }
+    public class Double : Object { public Double(double v) => Value = v; }
+    public class String : Object { public String(string v) => Value = v; }
     public class Class { internal Type T; public static Class FromType(Type t) => new() { T = t }; }
 }
 namespace Java.Util { public interface IIterator { bool HasNext { get; } object Next(); } }
@@ -37,7 +43,7 @@ namespace Android
     public static class Phone
     {
         public const int WidthPixels = 720, HeightPixels = 1280, LoginRequest = 64206, ShareRequest = 64207;
-        public const float Density = 1;
+        public static float Density = 1;
         public const string Manufacturer = "Google", Model = "Pixel 3", Release = "9";
         public static Dictionary<string, string> SystemSettings = [];
         public static HashSet<string> Packages = ["com.EasySlots.EasySlots"];

@@ -48,7 +48,7 @@ namespace System.Json
 }
 namespace Org.Json
 {
-    // Get boxes values as org.json does: JSONObject, JSONArray, bool, int, long, double, string.
+    // Get boxes values as org.json does on Android: JSONObject, JSONArray, or Java's Boolean, Integer, Long, Double, String.
     public class JSONBase<K> : Java.Lang.Object
     {
         internal JsonNode N;
@@ -60,16 +60,17 @@ namespace Org.Json
             JsonArray => new JSONArray(n),
             _ => n.GetValueKind() switch
             {
-                JsonValueKind.String => n.GetValue<string>(),
-                JsonValueKind.Number => n.AsValue().TryGetValue(out int i) ? i : n.AsValue().TryGetValue(out long l) ? l : (object)n.GetValue<double>(),
-                var b => b == JsonValueKind.True
+                JsonValueKind.String => new Java.Lang.String(n.GetValue<string>()),
+                JsonValueKind.Number => n.AsValue().TryGetValue(out int i) ? new Java.Lang.Integer(i) : n.AsValue().TryGetValue(out long l) ? new Java.Lang.Long(l) : new Java.Lang.Double(n.GetValue<double>()),
+                var b => new Java.Lang.Boolean(b == JsonValueKind.True)
             }
         };
-        public bool GetBoolean(K k) => (bool)Get(k);
-        public int GetInt(K k) => Convert.ToInt32(Get(k));
-        public long GetLong(K k) => Convert.ToInt64(Get(k));
-        public double GetDouble(K k) => Convert.ToDouble(Get(k));
-        public string GetString(K k) => Convert.ToString(Get(k), CultureInfo.InvariantCulture);
+        object Value(K k) => ((Java.Lang.Object)Get(k)).Value;
+        public bool GetBoolean(K k) => (bool)Value(k);
+        public int GetInt(K k) => Convert.ToInt32(Value(k));
+        public long GetLong(K k) => Convert.ToInt64(Value(k));
+        public double GetDouble(K k) => Convert.ToDouble(Value(k));
+        public string GetString(K k) => Convert.ToString(Value(k), CultureInfo.InvariantCulture);
         public JSONObject GetJSONObject(K k) => (JSONObject)Get(k);
         public JSONArray GetJSONArray(K k) => (JSONArray)Get(k);
         public override string ToString() => N.ToJsonString();

@@ -358,13 +358,13 @@ namespace EasySlots
 
 			string[] urlparts = url.Split(new char[] { '?' });
 			// Only the text after the first '?' is parsed; with no '?' the whole string is treated
-			// as the query. Unescaping happens before splitting, so an encoded '&' or '=' inside a
-			// value is split as a separator.
-			string[] nvpairs = Uri.UnescapeDataString(urlparts.Length > 1 ? urlparts[1] : urlparts[0]).Split(new char[] { '&' });
+			// as the query. Each key and value is unescaped after splitting, so an encoded '&' or
+			// '=' stays inside its value.
+			string[] nvpairs = (urlparts.Length > 1 ? urlparts[1] : urlparts[0]).Split(new char[] { '&' });
 			foreach (string nvpair in nvpairs)
 			{
 				// An empty pair, such as from a trailing '&', produces an empty-string key.
-				string[] nv = nvpair.Split(new char[] { '=' });
+				string[] nv = nvpair.Split(new char[] { '=' }).Select(part => Uri.UnescapeDataString(part)).ToArray();
 				// On a duplicate key the first occurrence wins and later ones are dropped, e.g.
 				// "a=1&a=2" yields a=1.
 				if (!d.ContainsKey(nv[0]))

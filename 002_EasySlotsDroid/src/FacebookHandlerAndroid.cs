@@ -222,23 +222,23 @@ namespace EasySlots.Droid
                 {
                     result.Add(key, ParseArray(Jobject.GetJSONArray(key)));
                 }
-                else if (type == typeof(bool))
+                else if (type == typeof(Java.Lang.Boolean))
                 {
                     result.Add(key, Jobject.GetBoolean(key));
                 }
-                else if (type == typeof(int))
+                else if (type == typeof(Java.Lang.Integer))
                 {
                     result.Add(key, Jobject.GetInt(key));
                 }
-                else if (type == typeof(double))
+                else if (type == typeof(Java.Lang.Double))
                 {
                     result.Add(key, Jobject.GetDouble(key));
                 }
-				else if (type == typeof(long))
+				else if (type == typeof(Java.Lang.Long))
 				{
 					result.Add(key, Jobject.GetLong(key));
 				}
-                else if (type == typeof(string))
+                else if (type == typeof(Java.Lang.String))
                 {
                     result.Add(key, Jobject.GetString(key));
                 }
@@ -266,25 +266,25 @@ namespace EasySlots.Droid
                 }
                 else if (type == typeof(JSONArray))
                 {
-                    list.Add(Jarray.GetJSONArray(i));
+                    list.Add(ParseArray(Jarray.GetJSONArray(i)));
                 }
-                else if (type == typeof(bool))
+                else if (type == typeof(Java.Lang.Boolean))
                 {
                     list.Add(Jarray.GetBoolean(i));
                 }
-                else if (type == typeof(int))
+                else if (type == typeof(Java.Lang.Integer))
                 {
                     list.Add(Jarray.GetInt(i));
                 }
-                else if (type == typeof(double))
+                else if (type == typeof(Java.Lang.Double))
                 {
                     list.Add(Jarray.GetDouble(i));
                 }
-                else if (type == typeof(long))
+                else if (type == typeof(Java.Lang.Long))
                 {
                     list.Add(Jarray.GetLong(i));
                 }
-                else if (type == typeof(string))
+                else if (type == typeof(Java.Lang.String))
                 {
                     list.Add(Jarray.GetString(i));
                 }

@@ -22,7 +22,7 @@ namespace EasySlots.Droid
 			try
 			{
                 Android.Util.Log.Debug("EasySlots", "Initalize HTTP");
-                HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
 
 				client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent",new PackageManagerAndroid().GetUserAgent());
 				client.DefaultRequestHeaders.TryAddWithoutValidation("Referer", "EasySlots App");
@@ -31,9 +31,9 @@ namespace EasySlots.Droid
 
 
                 Android.Util.Log.Debug("EasySlots", "Send HTTP");
-				// Waiting on Result wraps failures in AggregateException, which is flattened and
+				// Awaited, so the caller's thread is free until the answer comes; failures are
 				// logged below.
-				using (HttpResponseMessage response = client.PostAsync(url, content).Result)
+				using (HttpResponseMessage response = await client.PostAsync(url, content))
 				{
 					try
 					{
@@ -48,26 +48,23 @@ namespace EasySlots.Droid
 			}catch (HttpRequestException hrex)
 			{
                 Android.Util.Log.Error("EasySlots", hrex.Message);
-			}catch (AggregateException agrgex)
+			}catch (Exception ex)
 			{
-                foreach (var ex in agrgex.Flatten().InnerExceptions)
-				{
-                    Android.Util.Log.Error("EasySlots", ex.Message);
-				}
+                Android.Util.Log.Error("EasySlots", ex.Message);
 			}
 
 			return "{'success': false}";
 		}
 
         /// <summary>
-        /// Fire and forget. Callers cannot await it, and an HttpRequestException is swallowed
-        /// silently.
+        /// Fire and forget. Callers cannot await it, and any failure is swallowed silently, as an
+        /// exception leaving an async void method would end the app.
         /// </summary>
         public async void FirePost(string url, Dictionary<string, string> Values)
         {
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
 
                 client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", new PackageManagerAndroid().GetUserAgent());
                 client.DefaultRequestHeaders.TryAddWithoutValidation("Referer", "EasySlots App");
@@ -75,9 +72,9 @@ namespace EasySlots.Droid
                 var content = new FormUrlEncodedContent(Values);
 
 
-                await client.PostAsync(url, content);
+                using HttpResponseMessage response = await client.PostAsync(url, content);
             }
-            catch (HttpRequestException)
+            catch (Exception)
             {
             }
         }
@@ -88,8 +85,8 @@ namespace EasySlots.Droid
 		/// </summary>
 		public async Task<JsonValue> Get(string url , Dictionary<string, string> Values)
 		{
-			HttpClient client = new HttpClient();
-			using (HttpResponseMessage response = client.GetAsync(string.Format("{0}?{1}" , url , StringUtilities.EncodeUrl(Values))).Result)
+			using HttpClient client = new HttpClient();
+			using (HttpResponseMessage response = await client.GetAsync(string.Format("{0}?{1}" , url , StringUtilities.EncodeUrl(Values))))
 			{
 				try
 				{

@@ -67,6 +67,14 @@ namespace EasySlots.Tests
             Phone.Wait(0.1);
             var screen = Phone.Screen().Split('\n');
             Assert.Equal(new[] { "21", "24", "BET", "504" }, screen.Take(4));
+            // On a screen of scale 2 touches land at twice the points (Candy, then + bet), and the
+            // release is halved like the press, so the + bet hold ends.
+            Phone.Density = 2;
+            Launch();
+            TapAt(20, 50);
+            TapAt(65, 8);
+            Phone.Wait(1);
+            Assert.Equal("21", Phone.Screen().Split('\n')[0]);
         }
 
         [Fact]
@@ -199,21 +207,29 @@ namespace EasySlots.Tests
             Launch();
             var http = DependencyService.Get<IHttp>();
             using var server = new LoopbackServer();
-            var body = await http.Post(server.Url, new Dictionary<string, string> { { "coins", "5" } });
+            var answer = new TaskCompletionSource();
+            server.Hold = answer.Task;
+            var posting = http.Post(server.Url, new Dictionary<string, string> { { "coins", "5" } });
+            var getting = http.Get(server.Url + "json", new Dictionary<string, string> { { "q", "a b" } });
+            Assert.False(posting.IsCompleted || getting.IsCompleted);
+            answer.SetResult();
+            var body = await posting;
             Assert.Equal("POST  coins=5 | Manufacturer: " + Android.OS.Build.Manufacturer + "DeviceName: " + Android.OS.Build.Model + "Version: " + Android.OS.Build.VERSION.Release + " | EasySlots App", body);
-            var json = await http.Get(server.Url + "json", new Dictionary<string, string> { { "q", "a b" } });
+            var json = await getting;
             Assert.Contains("GET ?q=a+b", json.ToString());
             Assert.Equal("{}", (await http.Get(server.Url, new Dictionary<string, string>())).ToString());
             Assert.Equal("{'success': false}", await http.Post("http://127.0.0.1:1/", new Dictionary<string, string>()));
         }
 
+        // Not async: xunit then fails the test on an exception that leaves FirePost's async void.
         [Fact]
-        public async Task Job12_FirePost()
+        public void Job12_FirePost()
         {
             Launch();
             using var server = new LoopbackServer();
+            DependencyService.Get<IHttp>().FirePost("easyslots.example/stats", new Dictionary<string, string>());
             DependencyService.Get<IHttp>().FirePost(server.Url, new Dictionary<string, string> { { "spin", "1" } });
-            Assert.StartsWith("POST  spin=1 | Manufacturer", await server.Received.Task.WaitAsync(System.TimeSpan.FromSeconds(10)));
+            Assert.StartsWith("POST  spin=1 | Manufacturer", server.Received.Task.WaitAsync(System.TimeSpan.FromSeconds(10)).Result);
         }
 
         [Fact]
@@ -269,8 +285,8 @@ namespace EasySlots.Tests
         [Fact]
         public void Job17_UrlHelpers()
         {
-            var values = StringUtilities.DecodeUrl("https://x.example/p?a=1&a=2&k=x=y&flag&e=%26&");
-            Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "k", "x" }, { "flag", "" }, { "e", "" }, { "", "" } }, values);
+            var values = StringUtilities.DecodeUrl("https://x.example/p?a=1&a=2&k=x=y&flag&e=%26&t=YQ%3D%3D&");
+            Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "k", "x" }, { "flag", "" }, { "e", "&" }, { "t", "YQ==" }, { "", "" } }, values);
             Assert.Equal("b", StringUtilities.DecodeUrl("a=b")["a"]);
             Assert.Equal("a+b=c+d&e=%26", StringUtilities.EncodeUrl(new Dictionary<string, string> { { "a b", "c d" }, { "e", "&" } }));
             Assert.Equal("c+d", StringUtilities.DecodeUrl("?x=c+d")["x"]);

@@ -24,6 +24,7 @@ namespace EasySlots.Tests
         protected PhoneTest()
         {
             Environment.SetEnvironmentVariable("EASYSLOTS_SETTINGS_DIR", Path.Combine(Path.GetTempPath(), "easyslots-" + Guid.NewGuid()));
+            Phone.Density = 1;
             Console.SetOut(log);
         }
 
@@ -41,12 +42,13 @@ namespace EasySlots.Tests
     }
 
     /// <summary>
-    /// An HTTP server on loopback that answers each request with what it received.
+    /// An HTTP server on loopback that answers each request with what it received, once Hold is done.
     /// </summary>
     sealed class LoopbackServer : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly string Url;
+        public Task Hold = Task.CompletedTask;
         public readonly TaskCompletionSource<string> Received = new TaskCompletionSource<string>();
 
         public LoopbackServer()
@@ -68,6 +70,7 @@ namespace EasySlots.Tests
                 var body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 var echo = $"{context.Request.HttpMethod} {context.Request.Url.Query} {body} | {context.Request.UserAgent} | {context.Request.Headers["Referer"]}";
                 Received.TrySetResult(echo);
+                await Hold;
                 var reply = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/json" ? "{\"echo\": \"" + echo + "\"}" : echo);
                 context.Response.OutputStream.Write(reply);
                 context.Response.Close();

@@ -62,6 +62,9 @@ namespace EasySlots.Tests
             panel.Tick(0);
             Assert.Equal(50f, panel.Position.Y);
             Assert.True(panel.isOpen);
+            panel.Open();
+            panel.Tick(0);
+            Assert.Equal(50f, panel.Position.Y);
             panel.Touch(Pixels(50, 10));
             for (int i = 0; i < 199; i++) panel.Tick(0);
             Assert.True(panel.isOpen);

@@ -351,7 +351,7 @@ namespace EasySlots.SlotGame
             // Release goes only to the momentary buttons. Back and volume are left out, and the
             // volume toggle changes state on press alone.
             touchListener.OnTouchEnded = (touch, args) => {
-                var tp = new CCPoint(touch.LocationOnScreen.Y, touch.LocationOnScreen.X);
+                var tp = new CCPoint(touch.LocationOnScreen.Y / App.ScreenScale, touch.LocationOnScreen.X / App.ScreenScale);
                 SpinButton?.Release(tp);
                 AddBetButton?.Release(tp);
                 AddLineButton?.Release(tp);

@@ -160,7 +160,7 @@ namespace EasySlots.SlotGame
                 {
                     // Release does nothing for toggle buttons, so only the momentary theme buttons
                     // are released here.
-                    var point = new CCPoint(touch.LocationOnScreen.Y, touch.LocationOnScreen.X);
+                    var point = new CCPoint(touch.LocationOnScreen.Y / App.ScreenScale, touch.LocationOnScreen.X / App.ScreenScale);
 
                     FarmButton?.Release(point);
                     CandyButton?.Release(point);

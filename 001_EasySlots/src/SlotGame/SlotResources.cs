@@ -199,7 +199,7 @@ namespace EasySlots.SlotGame
 
                             // Snaps to exactly 50, so the Y == 50 checks in isOpen and Touch
                             // become true.
-                            if (49.5f < position.Y && position.Y < 50.5f)
+                            if (position.Y < 50.5f)
                             {
                                 position.Y = 50;
                                 isOpening = false;
