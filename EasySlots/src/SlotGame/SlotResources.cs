@@ -142,14 +142,14 @@ namespace EasySlots.SlotGame
             isClosing = true;
         }
 
-        protected CCNode MyLayer;
+        protected CCNode ParentLayer;
         public override void Init()
         {
             // The given Layer becomes the parent, and the panel gets a node of its own, so setting
             // Position moves the panel together with all its children.
-            MyLayer = Layer;
+            ParentLayer = Layer;
             Layer = new CCNode();
-            MyLayer.AddChild(Layer);
+            ParentLayer.AddChild(Layer);
 
             // Applies the stored position again, now to the new node, which did not exist when
             // Position was first set.
@@ -195,7 +195,7 @@ namespace EasySlots.SlotGame
                 {
                     case SlideDirection.Down:
                         {
-                            position.Y -= (float)0.5f;
+                            position.Y -= 0.5f;
 
                             // Snaps to exactly 50, so the Y == 50 checks in isOpen and Touch
                             // become true.
@@ -218,7 +218,7 @@ namespace EasySlots.SlotGame
                 {
                     case SlideDirection.Down:
                         {
-                            position.Y += (float)0.5f;
+                            position.Y += 0.5f;
 
                             // The closing slide stops at 150.
                             if(position.Y > 150)
