@@ -303,7 +303,7 @@ namespace EasySlots.Droid
         /// </summary>
         public Dictionary<string, object> GetProfile()
         {
-            System.Collections.Generic.Dictionary < string, object > profile = new Dictionary<string, object>();
+            Dictionary<string, object> profile = new Dictionary<string, object>();
             if (Xamarin.Facebook.Profile.CurrentProfile == null)
             {
                 Xamarin.Facebook.Profile.FetchProfileForCurrentAccessToken();

@@ -38,8 +38,7 @@ namespace EasySlots.Droid
 					try
 					{
                         Android.Util.Log.Debug("EasySlots", "Receive HTTP");
-						string result = await response.Content.ReadAsStringAsync();
-						return result;
+						return await response.Content.ReadAsStringAsync();
 					}catch (Exception ex)
 					{
                         Android.Util.Log.Error("EasySlots",ex.Message);

@@ -70,7 +70,7 @@ namespace EasySlots.Droid
         {
             try
             {
-                PackageInfo pInfo = Application.Context.PackageManager.GetPackageInfo(name , PackageInfoFlags.MetaData);
+                Application.Context.PackageManager.GetPackageInfo(name , PackageInfoFlags.MetaData);
             }catch(PackageManager.NameNotFoundException)
             {
                 return false;

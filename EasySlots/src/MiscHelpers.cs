@@ -331,12 +331,11 @@ namespace EasySlots
 	{
 		public static FacebookProfile GetFacebookProfile()
 		{
-			FacebookProfile fbProfile;
 			// The platform handler must be registered with DependencyService; indexing below
 			// throws KeyNotFoundException if any of the six keys is missing, and each cast throws
 			// if a value is not a string.
 			Dictionary<string, object> profileData = DependencyService.Get<IFacebookHandler>(DependencyFetchTarget.GlobalInstance).GetProfile();
-			fbProfile = new FacebookProfile
+			return new FacebookProfile
 			{
 				Id = (string)profileData["Id"],
 				Name = (string)profileData["Name"],
@@ -345,7 +344,6 @@ namespace EasySlots
 				LastName = (string)profileData["LastName"],
 				Link = (string)profileData["LinkUri"]
 			};
-			return fbProfile;
 		}
 	}
 
